@@ -2,19 +2,23 @@ using System.Windows.Forms;
 
 namespace MelveVex
 {
-    internal class frmEncoderProgress : Form
+    public class frmProgress : Form
     {
         private ProgressBar pBar;
 
         private System.ComponentModel.Container components;
 
         #region Class Declaration
-        public frmEncoderProgress()
+        public frmProgress()
         {
             this.InitializeComponent();
         }
 
         #endregion
+        public void SetCaption(string value)
+        {
+            this.Text = value;
+        }
         public void SetMin(int value)
         {
             this.pBar.Minimum = value;

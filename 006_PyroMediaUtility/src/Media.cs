@@ -1,5 +1,6 @@
 using System;
 using System.Text;
+using MelveVex;
 
 namespace PyroMediaUtility
 {
@@ -139,17 +140,15 @@ public partial class Media: IDisposable
        short[] buf2=null;
 
        if(tmp!=0)
-       {//adding blank samples for remove ltc (i can't use StreamWrite.Seek)
+       {//skipping the ltc samples to remove (i can't use StreamWrite.Seek)
         // tmp/2 is the sample count for one channel. For example, 883/2 gives 441 samples, about
         // 10 ms at 44.1 kHz.
         bufOut=new short[tmp/2];
         buf1=new short[tmp/2];
         for(tmp=0;tmp<bufOut.Length;tmp++){bufOut[tmp]=0;}
-        // Reading into buf1 only advances the LTC input past its first samples. Those samples are
-        // discarded, and zeros are written to the output in their place.
+        // Reading into buf1 only advances the LTC input past its first samples, which are discarded.
         if(rightSmpteTrack){waveReaderR.Read(buf1,0,buf1.Length);}
         else{waveReaderL.Read(buf1,0,buf1.Length);}
-        waveWriter.Write(bufOut,blockSamples);
        }
 
        bufOut=new short[blockSamples*2];
@@ -1123,15 +1122,13 @@ public partial class Media: IDisposable
 
  /// <summary>
  /// Parses converter console lines. "Duration: " gives the source length once, read as hh:mm:ss.ff,
- /// which is the 11 characters after the first colon. "time=" gives the elapsed seconds, which end
- /// where "bitrate" begins.
+ /// which is the 11 characters after the first colon. "time=" gives the elapsed time, also read as
+ /// hh:mm:ss.ff, which ends where "bitrate" begins.
  /// </summary>
  private void ConvManager_OnConverterOutput(evneNia.Conversion conversion,string output)
  {
-  System.Globalization.NumberFormatInfo nInfo=new System.Globalization.NumberFormatInfo();
-  // The number is parsed with "." as the decimal separator, so a local format that uses a comma
-  // does not break the parse.
-  nInfo.NumberDecimalSeparator=".";
+  // The time is read as hh:mm:ss.ff in the invariant culture; a value it can't read (N/A) is skipped.
+  TimeSpan time;
 
   if(output.Contains("Duration: "))
   {
@@ -1148,9 +1145,9 @@ public partial class Media: IDisposable
     {
      // A time beyond the source duration is ignored, which keeps the progress value at or below
      // 100.
-     if((float.Parse(output.Substring(output.IndexOf("time")+5,output.IndexOf("bitrate")-(output.IndexOf("time")+5)),nInfo))<=(SourceTime/1000))
+     if(TimeSpan.TryParse(output.Substring(output.IndexOf("time")+5,output.IndexOf("bitrate")-(output.IndexOf("time")+5)),System.Globalization.CultureInfo.InvariantCulture,out time)&&(time.TotalSeconds<=(SourceTime/1000)))
      {
-      ConversionTime=(uint)((float.Parse(output.Substring(output.IndexOf("time")+5,output.IndexOf("bitrate")-(output.IndexOf("time")+5)),nInfo))*1000);
+      ConversionTime=(uint)time.TotalMilliseconds;
      }
     }
    }
