@@ -2,7 +2,7 @@ using System;
 using System.Windows.Forms;
 using System.Xml;
 using System.IO;
-using PyroDigiT;
+using CalneRen;
 
 namespace ExceptionManager
 {

@@ -116,7 +116,7 @@ namespace ExceptionManager
             int id = 0;
             foreach (string directory in Directory.GetDirectories(path))
             {
-                string[] ar = directory.Split('\\');
+                string[] ar = directory.Split('\\', '/');
                 string s = ar[ar.Length - 1];                
                 if (s.Length >= 10 && s.Substring(0, 9) == "Exception" && int.TryParse(s.Substring(10, s.Length - 10), out id)) 
                 {
@@ -250,7 +250,7 @@ namespace ExceptionManager
         /// </summary>
         /// <param name="doc">documento caricato</param>
         /// <returns>ritorna una stringa che viene inserita nel campo commento</returns>
-        private string CreateDescription(XmlDocument doc)
+        internal static string CreateDescription(XmlDocument doc)
         {
             string description = "";
             description += "*Applicazione:* " + doc.GetElementsByTagName("PROJECTNAME")[0].InnerText;     
@@ -322,7 +322,7 @@ namespace ExceptionManager
         /// </summary>
         /// <param name="s">stringa da sostituire</param>
         /// <returns></returns>
-        private string Replace(string s)
+        private static string Replace(string s)
         {
             string S = s;
             S = S.Replace('à', 'a');

@@ -159,11 +159,11 @@ namespace ExceptionManager
                     if (c.ProgramPath != "" && c.DebuggerID != "" && c.ConfigFileVersion != null)
                     {
                         // When called at startup, the dialog opens only if avviso.txt is present
-                        // in the EXCEPTION folder. A manual call opens it whenever saved reports
+                        // in the Exception folder. A manual call opens it whenever saved reports
                         // exist.
                         if (Start)
                         {
-                            if (File.Exists(c.ProgramPath + @"\EXCEPTION\" + "avviso.txt"))
+                            if (File.Exists(c.ProgramPath + @"\Exception\" + "avviso.txt"))
                             {
                                 InviaErroriSalvati errori = new InviaErroriSalvati(c.ProgramPath, c.Ticket, c.AttachmentAddress, c.User, c.Password);
                                 errori.ShowDialog();
@@ -232,7 +232,7 @@ namespace ExceptionManager
                 foreach (string a in Directory.GetDirectories(path))
                 {
                     int i = 0;
-                    string[] cartella = a.Split('\\');
+                    string[] cartella = a.Split('\\', '/');
                     string cartellaSenzaNome = cartella[cartella.Length-1];
                     // The name is split at fixed offsets: characters 0 to 8 must read "Exception",
                     // character 9 is skipped, and the rest must parse as an int. For example,
