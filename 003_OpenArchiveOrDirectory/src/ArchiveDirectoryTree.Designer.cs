@@ -116,6 +116,7 @@ namespace OpenArchiveOrDirectory
             this.nodeTextBox.EditEnabled = true;
             this.nodeTextBox.EditValidation = null;
             this.nodeTextBox.EditorShowing += new System.ComponentModel.CancelEventHandler(this.nodeTextBox_EditorShowing);
+            this.nodeTextBox.EditorHided += new System.EventHandler(this.nodeTextBox_EditorHided);
             // 
             // panel1
             // 

@@ -447,7 +447,7 @@ namespace OpenArchiveOrDirectory
             oldSelect.IsExpanded = true;
             foreach (TreeNodeAdv node in oldSelect.Children)
             {
-                if (((BaseItem)node.Tag).ItemPath.Equals(otherPAth, StringComparison.InvariantCultureIgnoreCase))
+                if (new FolderPath(((BaseItem)node.Tag).ItemPath).IsClone(new FolderPath(otherPAth)))
                 {
                     // The node is selected before editing starts because nodeTextBox_EditorShowing
                     // decides from _treeView.SelectedNode whether the edit is allowed. For a
@@ -590,7 +590,7 @@ namespace OpenArchiveOrDirectory
             oldSelect.IsExpanded = true;
             foreach (TreeNodeAdv node in oldSelect.Children)
             {
-                if (((BaseItem)node.Tag).ItemPath.Equals(otherPAth, StringComparison.InvariantCultureIgnoreCase))
+                if (new FolderPath(((BaseItem)node.Tag).ItemPath).IsClone(new FolderPath(otherPAth)))
                 {
                     _treeView.SelectedNode = node;
                     ((SpecialEditableControl)node.Tree.NodeControls[1]).BeginEdit();
@@ -1002,6 +1002,7 @@ namespace OpenArchiveOrDirectory
                     progressBar1.Visible = true;
                     try
                     {
+                        result = XMLtool.GenerateArchiveXml(path, new Version(1, 1, 1, 1));
                     }
                     finally
                     {
