@@ -207,12 +207,12 @@ namespace ExceptionManager
         {
             try
             {
-                XmlDocument report = CreateReport(ProjectName());
                 gestore.LogIn(user, password, ticketAddress);
                 if (!gestore.Authenticated)
                 {
                     return false;
                 }
+                XmlDocument report = CreateReport(ProjectName());
                 Issue gissue = new Issue();
                 gissue.AssignedTo = int.Parse(debuggerID);
                 gissue.Description = InviaErroriSalvati.CreateDescription(report);
@@ -329,11 +329,10 @@ namespace ExceptionManager
         }
 
         /// <summary>
-        /// Ricava il nome del progetto dal server.
+        /// Ricava il nome del progetto dal server, dopo il LogIn di CreaTicket.
         /// </summary>
         private string ProjectName()
         {
-            gestore.LogIn(user, password, ticketAddress);
             Project p = gestore.GetProjects().LastOrDefault(x => x.Id == programID);
             return p == null ? "" : p.Name;
         }

@@ -46,8 +46,6 @@ namespace CalneRen
         {
             if (System.IO.Directory.Exists(path))
                 return DirectoryConflictResult.Nothing;
-            if (!DirectoryCanCreate(path))
-                return DirectoryConflictResult.Error;
             try
             {
                 System.IO.Directory.CreateDirectory(path);
