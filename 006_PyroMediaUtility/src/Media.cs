@@ -18,7 +18,7 @@ public partial class Media: IDisposable
  /// </summary>
  const float bytesPerMillisec=88.1F;//1 second=44100 stereo samples for LTC samples time.
 
- bool endConvFlag;
+ volatile bool endConvFlag;
  uint SourceTime;
  uint ConversionTime;
 
@@ -276,9 +276,8 @@ public partial class Media: IDisposable
   catch(Exception e)
   {
    lastErr=e.Message;
+   return false;
   }
-  // This returns true even when the catch ran. A failure is reported only through a non-empty
-  // lastErr.
   return true;
 
  }
@@ -606,7 +605,7 @@ public partial class Media: IDisposable
     {
      using(PyroMediaWaveStream.WaveStreamReader waveReader=new PyroMediaWaveStream.WaveStreamReader(absPath+fi.Name.Substring(0,fi.Name.Length-4)+".wav"))
      {
-      using(PyroMediaWaveStream.WaveStreamWriter waveWriter=new PyroMediaWaveStream.WaveStreamWriter(mp3addSilence,44100,2,16))
+      using(PyroMediaWaveStream.WaveStreamWriter waveWriter=new PyroMediaWaveStream.WaveStreamWriter(mp3addSilence,waveReader.SamplingFrequency,waveReader.Channels,waveReader.BitsPerSample))
       {
        uint cicle;
        uint len;
@@ -902,7 +901,7 @@ public partial class Media: IDisposable
     {
      using(PyroMediaWaveStream.WaveStreamReader waveReader=new PyroMediaWaveStream.WaveStreamReader(absPath+fi.Name.Substring(0,fi.Name.Length-4)+".wav"))
      {
-      using(PyroMediaWaveStream.WaveStreamWriter waveWriter=new PyroMediaWaveStream.WaveStreamWriter(mp3addSilence,44100,2,16))
+      using(PyroMediaWaveStream.WaveStreamWriter waveWriter=new PyroMediaWaveStream.WaveStreamWriter(mp3addSilence,waveReader.SamplingFrequency,waveReader.Channels,waveReader.BitsPerSample))
       {
        uint cicle;
        uint len;

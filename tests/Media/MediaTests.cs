@@ -177,6 +177,17 @@ namespace Tests.MediaParts
         }
 
         [Fact]
+        public void WriteCalnerenUncompressedTrack_RejectsAMonoSourceThatIsPadded()
+        {
+            string dir = WavFiles.TempFolder(), source = WavFiles.TempFolder() + "mono.wav", err = "";
+            WavFiles.Write(source, 1, WavFiles.Tone());
+            using (Media media = new Media())
+                Assert.False(media.WriteCalnerenUncompressedTrack(source, dir, 1, 25, true, false, TenHours, 100, 0, ref err));
+            Assert.Equal("mp3 decompression faliure!", err);
+            Assert.False(File.Exists(dir + "track001.wav"));
+        }
+
+        [Fact]
         public void WaveStreamReader_FindsFmtAndDataPastForeignChunks()
         {
             string wav = WavFiles.TempFolder() + "list.wav";
