@@ -28,7 +28,7 @@ namespace Compilatore_Universale
         /// <returns>Gets the length in milliseconds of the audio track if successful; otherwise -- if it fails -- 0 is returned.</returns>
         public static int CSV_Load_old_old(string path_file, XmlWriter writer, string xml_folder, string DefaultNamespace)
         {
-            FileStream stream = File.OpenRead(path_file);
+            using FileStream stream = File.OpenRead(path_file);
             var csv = new Pyro2009Compiler.CsvStream(new StreamReader(stream, Encoding.GetEncoding("ISO-8859-1")));
             const char delimiter_character = ',';
             const byte expected_columns = 29;
@@ -307,7 +307,7 @@ namespace Compilatore_Universale
 
         public static int CSV_Load_old(string path_file, XmlWriter writer, string xml_folder, string DefaultNamespace)
         {
-            FileStream stream = File.OpenRead(path_file);
+            using FileStream stream = File.OpenRead(path_file);
             var csv = new CsvStream(new StreamReader(stream, Encoding.GetEncoding("ISO-8859-1")));
             const char delimiter_character = ',';
             const byte expected_columns = 29;
@@ -577,7 +577,8 @@ namespace Compilatore_Universale
             // This reads the same tab-separated layout as CSV_Load: six leading rows, then the
             // header and the shot rows. The header is not skipped on purpose; its filled columns
             // keep it from passing the marker test.
-            CsvStream csv = new Pyro2009Compiler.CsvStream(new StreamReader(File.OpenRead(path_file), Encoding.GetEncoding("ISO-8859-1")));
+            using FileStream stream = File.OpenRead(path_file);
+            CsvStream csv = new Pyro2009Compiler.CsvStream(new StreamReader(stream, Encoding.GetEncoding("ISO-8859-1")));
 
             const char delimiter_character = '\t';
             List<string> line;
@@ -648,7 +649,7 @@ namespace Compilatore_Universale
             // Durations found in the file are written back into the objects in sections. Each
             // entry then gets one Audio and one Section at the end. Data rows are indexed up to
             // column 17, so a shorter row throws.
-            FileStream csvFileStream = File.OpenRead(path_file);
+            using FileStream csvFileStream = File.OpenRead(path_file);
             // ISO-8859-1 maps every byte to one character, so no byte sequence can make reading
             // fail.
             CsvStream csv = new Pyro2009Compiler.CsvStream(new StreamReader(csvFileStream, Encoding.GetEncoding("ISO-8859-1")));
@@ -1044,11 +1045,17 @@ namespace Compilatore_Universale
                     // Any extension other than .wav, in any letter case, is read as MP3.
                     if (Path.GetExtension(sections[0].Music_Path).ToLower() == ".wav")
                     {
-                        duration_file = new WaveFileReader(sections[0].Music_Path).TotalTime.TotalSeconds;
+                        using (WaveFileReader reader = new WaveFileReader(sections[0].Music_Path))
+                        {
+                            duration_file = reader.TotalTime.TotalSeconds;
+                        }
                     }
                     else
                     {
-                        duration_file = new Mp3FileReader(sections[0].Music_Path).TotalTime.TotalSeconds;
+                        using (Mp3FileReader reader = new Mp3FileReader(sections[0].Music_Path))
+                        {
+                            duration_file = reader.TotalTime.TotalSeconds;
+                        }
                     }
 
                     if (duration_file > sections[0].Duration)

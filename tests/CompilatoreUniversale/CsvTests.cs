@@ -88,6 +88,8 @@ namespace Tests.CompilatoreUniversale
             var sections = CSV.GetSectionsFromCSV(path);
 
             Assert.Equal(new[] { "0 1 /music/a.wav", "0 2 /music/b.mp3" }, sections.Select(s => s.Type + " " + s.ID_Section + " " + s.Music_Path));
+            // the file is closed again: nothing keeps it from being opened for writing alone
+            using (new FileStream(path, FileMode.Open, FileAccess.ReadWrite, FileShare.None)) { }
         }
 
         [Fact]
