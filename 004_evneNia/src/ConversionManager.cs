@@ -101,6 +101,7 @@ namespace evneNia
 
             // Both streams are redirected by default, yet standard output is never read.
             process.WaitForExit();
+            process.Dispose();
 
             conversion.Finished = DateTime.Now;
 
