@@ -15,7 +15,7 @@ namespace OpenArchiveOrDirectory
     public partial class ArchiveDirectoryTree : UserControl
     {
         /// <summary>
-        /// The text of the archive before editing
+        /// The text of the archive before editing or regenerating
         /// </summary>
         private static string _oldText = ""; 
         /// <summary>
@@ -204,7 +204,7 @@ namespace OpenArchiveOrDirectory
         {
             get
             {
-                if (txt_Selection.Text == Resources.None) { if (Directory.Exists(txt_Selection.Text)) { return ""; } }
+                if (txt_Selection.Text == "" || !Directory.Exists((string)txt_Selection.Tag)) { return ""; }
                 return (string)txt_Selection.Tag;
             }
 
@@ -727,13 +727,14 @@ namespace OpenArchiveOrDirectory
         /// <param name="e">The <see cref="System.EventArgs"/> instance containing the event data.</param>
         private void nodeTextBox_EditorHided(object sender, EventArgs e)
         {
-            // This assumes onChanging was set by a successful EditorShowing on a FolderItem.
-            // oldFullPath is the source path and the item's ItemPath is the target.
-            FolderItem f = ((FolderItem)onChanging.Tag);
+            // This assumes onChanging was set by a successful EditorShowing. The default-archive
+            // special folder is no FolderItem and is taken as an archive. oldFullPath is the source
+            // path and the item's ItemPath is the target.
+            FolderItem f = onChanging.Tag as FolderItem;
             //Modifico affetivamente la cartelle
-            if (f.IsArchive)
+            if (f == null || f.IsArchive)
             { MessageBox.Show("Da fare: cambio proprità dell'xml"); }
-            else
+            else if (f.ItemPath != oldFullPath)
             {
                 // If the target already exists, the old name is put back from the last segment of
                 // oldFullPath. For example, "C:\X\New Folder" gives "New Folder". The editor is
@@ -897,9 +898,9 @@ namespace OpenArchiveOrDirectory
                         {
                             objRoot = i.Tag as BaseItem;
                             fRoot = new FolderPath(objRoot.ItemPath);
-                            if (fRoot.IsParent(_folderPathClonePattern) || fRoot.IsFarParent(_folderPathClonePattern))
+                            if (fRoot.IsClone(_folderPathClonePattern) || fRoot.IsParent(_folderPathClonePattern) || fRoot.IsFarParent(_folderPathClonePattern))
                             {
-                                // Only the first child leading toward the pattern is followed.
+                                // Only the first child that is the pattern or leads toward it is followed.
                                 // Later siblings are not examined.
                                 return FindCloneInRoot(i, out clone);
                             }
@@ -934,7 +935,7 @@ namespace OpenArchiveOrDirectory
         {
             if (txt_Selection.Text != Properties.Resources.None)
             {
-                if (Directory.Exists(txt_Selection.Text))
+                if (Directory.Exists((string)txt_Selection.Tag))
                 { toReturn = DialogResult.OK; }
                 else
                 { toReturn = DialogResult.Abort; }
@@ -966,6 +967,7 @@ namespace OpenArchiveOrDirectory
                 
                 //recupero dati sul nodo 
                 onChanging = _treeView.SelectedNode;
+                _oldText = ((BaseItem)onChanging.Tag).Text;
                 bool isArchive = false;
                 string path = "";
                 if (onChanging.Tag is SpecialFolderItem)

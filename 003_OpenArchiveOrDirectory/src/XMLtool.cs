@@ -530,13 +530,14 @@ namespace OpenArchiveOrDirectory
                         }
                         catch
                         {
-                            // If the move fails, the old index is already gone and OK is still
-                            // returned below.
+                            // If the move fails, the old index is already gone: the failure is
+                            // returned, as the other rewrites do.
                             try
                             {
                                 File.Delete(newO);
                             }
                             catch { }
+                            return GenerateArchiveXmlResult.ErrorUnknow;
                         }
                     }
                     retVal = GenerateArchiveXmlResult.OK;
@@ -1112,7 +1113,8 @@ namespace OpenArchiveOrDirectory
                     if (!flag)
                     {
                         //delgate per cancellazione file.
-                        ddrsn_delgate(path + System.IO.Path.DirectorySeparatorChar + entryForRepository);
+                        if(ddrsn_delgate != null)
+                            ddrsn_delgate(path + System.IO.Path.DirectorySeparatorChar + entryForRepository);
                     }
 
                     writer.WriteEndElement();

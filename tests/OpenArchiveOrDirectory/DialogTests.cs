@@ -23,10 +23,18 @@ namespace Tests.OpenArchiveOrDirectory
             string plain = Path.Combine(Path.GetDirectoryName(archive), "plain");
             Directory.CreateDirectory(plain);
             bool okOnPlain = true, okOnArchive = false;
+            string cleared = null;
             OpenArchiveOrDirectoryDialogForm f = Dialog.Run(archive, onlyArchive,
-                t => { t._treeView.SelectedNode = Dialog.Open(t._treeView, plain); okOnPlain = t.btn_OK.Enabled; },
+                t =>
+                {
+                    t._treeView.SelectedNode = Dialog.Open(t._treeView, plain);
+                    okOnPlain = t.btn_OK.Enabled;
+                    t._treeView.SelectedNode = null;
+                    cleared = t.SelectedFolder;
+                },
                 t => { t._treeView.SelectedNode = Dialog.Open(t._treeView, archive); okOnArchive = t.btn_OK.Enabled; t.btn_OK.PerformClick(); });
             Assert.Equal(!onlyArchive, okOnPlain);
+            Assert.Equal("", cleared);
             Assert.True(okOnArchive);
             Assert.Equal(DialogResult.OK, f.DialogResult);
             Assert.Equal(archive, f.SelectedFolder);
@@ -112,6 +120,50 @@ namespace Tests.OpenArchiveOrDirectory
             Assert.Equal(new[] { "PyroShow Archive damaged", "PyroShow Archive", "Default", "PyroShow Archive" }, texts);
             Assert.Equal("show1=show1", Arc.Shows(archive));
             Assert.Equal("PyroShow Archive", XMLtool.GetArchiveName(Arc.Index(made)));
+        }
+
+        [Fact]
+        public void FailedRegenerationKeepsTheArchiveName()
+        {
+            string archive = Arc.NewArchive();
+            // A folder where the index belongs: the new index cannot be moved into place.
+            Directory.CreateDirectory(Arc.Index(archive));
+            string text = null;
+            Exception box = Assert.Throws<Exception>(() => Dialog.Run(archive, false, t =>
+            {
+                t._treeView.SelectedNode = t._treeView.Root.Children[0];
+                Dialog.Click(t, "btn_Rigenerate");
+                text = ((BaseItem)t._treeView.Root.Children[0].Tag).Text;
+            }));
+            // The failure is told in a box, which ends the run.
+            Assert.StartsWith("box shown", box.InnerException.Message);
+            Assert.Equal("Default", text);
+        }
+
+        [Fact]
+        public void NewFolderAlsoShowsUnderTheOtherTopBranch()
+        {
+            // The same folder is reached from My Document (the home folder) and from My Computer.
+            string shared = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "oa_" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(Path.Combine(shared, "a"));
+            List<string> names = new List<string>();
+            try
+            {
+                Dialog.Run(Arc.NewArchive(), false,
+                    t => Dialog.Open(t._treeView, shared, 2).IsExpanded = true,
+                    t => { t._treeView.SelectedNode = Dialog.Open(t._treeView, shared); Dialog.Click(t, "btn_newFolder"); },
+                    t =>
+                    {
+                        TreeNodeAdv n = Dialog.Open(t._treeView, shared, 2);
+                        n.IsExpanded = true;
+                        names.AddRange(n.Children.Select(c => ((BaseItem)c.Tag).Name).OrderBy(d => d));
+                    });
+            }
+            finally
+            {
+                Directory.Delete(shared, true);
+            }
+            Assert.Equal(new[] { "a", "New Folder" }, names);
         }
     }
 }

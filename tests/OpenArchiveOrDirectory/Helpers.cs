@@ -56,10 +56,10 @@ namespace Tests.OpenArchiveOrDirectory
         public static void Click(ArchiveDirectoryTree tree, string button) =>
             ((Button)typeof(ArchiveDirectoryTree).GetField(button, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(tree)).PerformClick();
 
-        /// <summary>Expands the tree from My Computer down to path and returns the node of path.</summary>
-        public static TreeNodeAdv Open(TreeViewAdv tv, string path)
+        /// <summary>Expands the tree from My Computer (or the top node top) down to path and returns the node of path.</summary>
+        public static TreeNodeAdv Open(TreeViewAdv tv, string path, int top = 3)
         {
-            TreeNodeAdv node = tv.Root.Children[3];
+            TreeNodeAdv node = tv.Root.Children[top];
             while (true)
             {
                 node.IsExpanded = true;

@@ -50,6 +50,9 @@ namespace Tests.OpenArchiveOrDirectory
             Assert.Equal(R.OK, XMLtool.DeleteShowFromArchiveXml(a, "show1", Arc.V, XMLtool.Fixed_adsn_delgate));
             List<string> told = new List<string>();
             Assert.Equal(R.OK, XMLtool.DeleteShowFromArchiveXml(a, "show3", Arc.V, p => { told.Add(p); return true; }, XMLtool.Fixed_adsn_delgate));
+            // A show that the index does not list, with no delete callback: the index stays as it is.
+            Arc.Show(a, "show4", "four");
+            Assert.Equal(R.OK, XMLtool.DeleteShowFromArchiveXml(a, "show4", Arc.V, null, XMLtool.Fixed_adsn_delgate));
             Assert.Equal("show2=show2", Arc.Shows(a));
             Assert.Equal(new[] { a + Path.DirectorySeparatorChar + "show3" }, told);
         }
