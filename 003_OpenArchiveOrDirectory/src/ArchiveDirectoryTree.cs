@@ -616,9 +616,10 @@ namespace OpenArchiveOrDirectory
         {
             if (oldSelected != null)
             {
-                // A plain case-insensitive prefix test decides whether the remembered node lies
-                // inside the collapsed one. So "C:\A2" counts as inside "C:\A".
-                if (((BaseItem)(oldSelected.Tag)).ItemPath.StartsWith(((BaseItem)(e.Node.Tag)).ItemPath,StringComparison.InvariantCultureIgnoreCase) )
+                // A case-insensitive test by whole path segments decides whether the remembered
+                // node lies inside the collapsed one, or is it. So "C:\A2" is not inside "C:\A".
+                FolderPath collapsed = new FolderPath(((BaseItem)(e.Node.Tag)).ItemPath), remembered = new FolderPath(((BaseItem)(oldSelected.Tag)).ItemPath);
+                if (collapsed.IsClone(remembered) || collapsed.IsParent(remembered) || collapsed.IsFarParent(remembered))
                 {
                     //A carica premuta:
                     //Se un nodo è cliusto 

@@ -367,13 +367,13 @@ namespace OpenArchiveOrDirectory
                     if (folder.IsArchive)
                         return true;
                     int subfiles=0;
-                    // Emptiness follows what GetChildren would show. Hidden and system entries are
-                    // counted here but filtered there, so a folder holding only hidden entries can
-                    // still show an expander with no children.
+                    // Emptiness follows what GetChildren would show: its files, and its subfolders
+                    // that are not hidden, system or offline.
                     if (_showFile)
-                        subfiles = Directory.GetFileSystemEntries(folder.ItemPath).Length;
-                    else
-                        subfiles = Directory.GetDirectories(folder.ItemPath).Length;                    
+                        subfiles = Directory.GetFiles(folder.ItemPath).Length;
+                    foreach (DirectoryInfo subdir in new DirectoryInfo(folder.ItemPath).GetDirectories())
+                        if ((subdir.Attributes & (FileAttributes.Hidden | FileAttributes.System | FileAttributes.Offline)) == 0)
+                            subfiles++;
                     if (subfiles == 0)
                     {
                         if (folder.CreatedNow)
@@ -416,9 +416,10 @@ namespace OpenArchiveOrDirectory
                         return true;
                     int subfiles=0;
                     if (_showFile)
-                        subfiles = Directory.GetFileSystemEntries(folder.ItemPath).Length;
-                    else
-                        subfiles = Directory.GetDirectories(folder.ItemPath).Length;
+                        subfiles = Directory.GetFiles(folder.ItemPath).Length;
+                    foreach (DirectoryInfo subdir in new DirectoryInfo(folder.ItemPath).GetDirectories())
+                        if ((subdir.Attributes & (FileAttributes.Hidden | FileAttributes.System | FileAttributes.Offline)) == 0)
+                            subfiles++;
                     if (subfiles == 0)
                     {
                         if (folder.CreatedNow)

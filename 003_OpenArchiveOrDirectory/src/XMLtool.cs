@@ -359,6 +359,11 @@ namespace OpenArchiveOrDirectory
                 }
                 catch (Exception) // Eccezione di scrittura
                 {
+                    try
+                    {
+                        writer.Close();
+                    }
+                    catch { }
                     if (file != null)
                     {
                         try
@@ -592,8 +597,11 @@ namespace OpenArchiveOrDirectory
             }
             catch
             {
-                // An exception while the archive still looked healthy leads to one full rebuild.
-                // If a rebuild was already attempted, ErrorUnknow is returned instead.
+                // An exception while the archive still looked healthy leads to one full rebuild,
+                // once the reader has let the index go. If a rebuild was already attempted,
+                // ErrorUnknow is returned instead.
+                if ((reader != null) && (reader.ReadState != ReadState.Closed))
+                    reader.Close();
                 if (!erroreArchive)
                     return GenerateArchiveXml(path, newName, v, darsn_delgate);
                 else
@@ -796,6 +804,11 @@ namespace OpenArchiveOrDirectory
                     }
                     // Any failure while copying falls back to a full rebuild. The rebuild uses the
                     // default name, not the name that was read.
+                    try
+                    {
+                        File.Delete(newO);
+                    }
+                    catch { }
                     return GenerateArchiveXml(path, OpenArchiveOrDirectory.Properties.Resources.DefaultArchiveName, v, darsn_delgate);
                 }
 
@@ -969,6 +982,11 @@ namespace OpenArchiveOrDirectory
                     {
                     }
 
+                    try
+                    {
+                        File.Delete(newO);
+                    }
+                    catch { }
                     return GenerateArchiveXml(path, OpenArchiveOrDirectory.Properties.Resources.DefaultArchiveName, v, darsn_delgate);
                 }
 
@@ -991,6 +1009,11 @@ namespace OpenArchiveOrDirectory
             {
                 // A missing or damaged index is rebuilt from the subfolders. That rebuild still
                 // includes the show being deleted, because its folder is still present.
+                try
+                {
+                    File.Delete(newO);
+                }
+                catch { }
                 return GenerateArchiveXml(path, OpenArchiveOrDirectory.Properties.Resources.DefaultArchiveName, v, darsn_delgate);
             }
         }
@@ -1148,6 +1171,11 @@ namespace OpenArchiveOrDirectory
 
                     // The rebuild after a failure runs after the callback may already have removed
                     // the show folder, so that show is then absent from the rebuilt index.
+                    try
+                    {
+                        File.Delete(newO);
+                    }
+                    catch { }
                     return GenerateArchiveXml(path, OpenArchiveOrDirectory.Properties.Resources.DefaultArchiveName, v, darsn_delgate);
                 }
 
@@ -1168,6 +1196,11 @@ namespace OpenArchiveOrDirectory
             }
             else
             {
+                try
+                {
+                    File.Delete(newO);
+                }
+                catch { }
                 return GenerateArchiveXml(path, OpenArchiveOrDirectory.Properties.Resources.DefaultArchiveName, v, darsn_delgate);
             }
         }
