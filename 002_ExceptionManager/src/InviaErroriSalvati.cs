@@ -156,8 +156,8 @@ namespace ExceptionManager
                             document.Load(path);
                             Issue iss = new Issue();
                             // int.Parse throws on non-numeric text, and a missing tag throws on
-                            // the null node. Both land in the catch below: no ticket is filed and
-                            // the temp copy is deleted.
+                            // the null node. Both land in the catch below: no ticket is filed, the
+                            // temp copy is deleted and the error goes on to the mail below.
                             iss.AssignedTo = int.Parse(document.GetElementsByTagName("DEBUGGERID")[0].InnerText);
                             if (Directory.Exists(att + "\\Attachments"))
                             {
@@ -204,6 +204,7 @@ namespace ExceptionManager
                             File.Delete(path);
                         }
                         okS = false;
+                        throw;
                     }
                 }
                 // Runs whenever no exception escapes, so the report folder is deleted even when no

@@ -224,6 +224,20 @@ namespace Tests.ExceptionManager
         }
 
         [Fact]
+        public void InviaSegnalazioniSalvate_keeps_the_reports_it_could_not_file()
+        {
+            // A report whose DEBUGGERID is not a number.
+            foreach (Action<Configuration> guasto in new Action<Configuration>[] { c => c.DebuggerID = "abc" })
+            {
+                Configuration c = NewConfiguration();
+                guasto(c);
+                Report(c, "buttonSalva");
+                Drive(() => new Manager().InviaSegnalazioniSalvate(false, c), f => { Click(f, "button1"); return true; });
+                Assert.Single(SavedReports(c));
+            }
+        }
+
+        [Fact]
         public void InviaSegnalazioniSalvate_at_start_up_opens_only_when_avviso_txt_is_there()
         {
             Configuration c = NewConfiguration();
