@@ -137,6 +137,7 @@ namespace ExceptionManager
             string doc = programPath + "\\Exception\\Exception_" + i;
             string att = doc;
             string path = "";
+            okS = false;
             
             try
             {
@@ -207,9 +208,12 @@ namespace ExceptionManager
                         throw;
                     }
                 }
-                // Runs whenever no exception escapes, so the report folder is deleted even when no
-                // ticket was created or report.xml was missing.
-                Directory.Delete(att, true);
+                // The report folder is deleted once its ticket was created, or when report.xml was
+                // missing; a report that was not filed stays for the next send.
+                if (okS || !File.Exists(att + "\\report.xml"))
+                {
+                    Directory.Delete(att, true);
+                }
             }
             catch (Exception ex)
             {

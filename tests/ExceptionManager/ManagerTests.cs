@@ -226,8 +226,8 @@ namespace Tests.ExceptionManager
         [Fact]
         public void InviaSegnalazioniSalvate_keeps_the_reports_it_could_not_file()
         {
-            // A report whose DEBUGGERID is not a number.
-            foreach (Action<Configuration> guasto in new Action<Configuration>[] { c => c.DebuggerID = "abc" })
+            // A report whose DEBUGGERID is not a number, and one the server refuses (wrong password).
+            foreach (Action<Configuration> guasto in new Action<Configuration>[] { c => c.DebuggerID = "abc", c => c.Password = "password-sbagliata" })
             {
                 Configuration c = NewConfiguration();
                 guasto(c);
