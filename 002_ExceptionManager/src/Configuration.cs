@@ -331,10 +331,10 @@ namespace ExceptionManager
             tempDoc.Load(TempFile);
             
 
-            // An empty property means "keep what the file already has". Only non-empty values
-            // overwrite the stored text, so a caller can update a single field without knowing the
-            // others.
-            if (ID != "")
+            // An empty or unset property (null, or 0 for IntID) means "keep what the file already
+            // has". Only set values overwrite the stored text, so a caller can update a single
+            // field without knowing the others.
+            if (!string.IsNullOrEmpty(ID))
             {
                 XmlNode oldNode = tempDoc.GetElementsByTagName("PROJECTID")[0];
                 // A node is rewritten only when its text differs. An unchanged value leaves the
@@ -349,7 +349,7 @@ namespace ExceptionManager
                 }
             }
 
-            if (IntID.ToString() != "")
+            if (IntID != 0)
             {
                 XmlNode oldNode1 = tempDoc.GetElementsByTagName("PROJECTINTID")[0];
                 // Files written before PROJECTINTID existed do not have the element. It is then
@@ -385,7 +385,7 @@ namespace ExceptionManager
                     oldNode1.AppendChild(newNode1);
                 }
             }
-            if (DebuggerID != "")
+            if (!string.IsNullOrEmpty(DebuggerID))
             {
                 XmlNode oldNode1 = tempDoc.GetElementsByTagName("DEBUGGERID")[0];
                 if (oldNode1.InnerText != DebuggerID)
@@ -405,7 +405,7 @@ namespace ExceptionManager
                     oldNode1.AppendChild(newNode1);
                 }
             }
-            if (Ticket != "")
+            if (!string.IsNullOrEmpty(Ticket))
             {
                 XmlNode oldNode1 = tempDoc.GetElementsByTagName("TICKET")[0];
                 if (oldNode1.InnerText != Ticket)
@@ -415,7 +415,7 @@ namespace ExceptionManager
                     oldNode1.AppendChild(newNode1);
                 }
             }
-            if (AttachmentAddress != "")
+            if (!string.IsNullOrEmpty(AttachmentAddress))
             {
                 XmlNode oldNode1 = tempDoc.GetElementsByTagName("ATTACHMENTSADDRESS")[0];
                 // ATTACHMENTSADDRESS may be missing in older files as well. It is inserted after
@@ -439,7 +439,7 @@ namespace ExceptionManager
                     newNode1.AppendChild(newnodeText1);
                 }
             }
-            if (User != "")
+            if (!string.IsNullOrEmpty(User))
             {
                 XmlNode oldNode1 = tempDoc.GetElementsByTagName("USER")[0];
                 if (oldNode1.InnerText != User)
@@ -450,7 +450,7 @@ namespace ExceptionManager
                     oldNode1.AppendChild(newNode1);
                 }
             }
-            if (Password != "")
+            if (!string.IsNullOrEmpty(Password))
             {
                 XmlNode oldNode1 = tempDoc.GetElementsByTagName("PASSWORD")[0];
                 if (oldNode1.InnerText != Password)
@@ -461,7 +461,7 @@ namespace ExceptionManager
                     oldNode1.AppendChild(newNode1);
                 }
             }
-            if (ProgramPath != "")
+            if (!string.IsNullOrEmpty(ProgramPath))
             {
                 XmlNode oldNode1 = tempDoc.GetElementsByTagName("PATH")[0];
                 if (oldNode1.InnerText != ProgramPath)
@@ -472,7 +472,7 @@ namespace ExceptionManager
                     oldNode1.AppendChild(newNode1);
                 }
             }
-            if (Azienda != "")
+            if (!string.IsNullOrEmpty(Azienda))
             {
                 XmlNode oldNode1 = tempDoc.GetElementsByTagName("AZIENDA")[0];
                 if (oldNode1.InnerText != Azienda)
@@ -483,7 +483,7 @@ namespace ExceptionManager
                     oldNode1.AppendChild(newNode1);
                 }
             }
-            if (Mail != "")
+            if (!string.IsNullOrEmpty(Mail))
             {
                 XmlNode oldNode1 = tempDoc.GetElementsByTagName("MAIL")[0];
                 if (oldNode1.InnerText != Mail)

@@ -41,6 +41,18 @@ namespace Tests.ExceptionManager
         }
 
         [Fact]
+        public void Properties_left_unset_keep_the_stored_values()
+        {
+            Configuration c = NewConfiguration();
+            // The mail alone, updated by a configuration whose other fields are left unset.
+            new Configuration { Mail = "nuova@example.com" }.CreateConfigurationFile(c.ProgramPath);
+            Configuration letta = new Configuration();
+            letta.ReadConfigurationFile(c.ProgramPath);
+            Assert.Equal(new object[] { c.ProgramPath, c.ID, c.IntID, c.Ticket, c.AttachmentAddress, c.User, c.Password, c.DebuggerID, "nuova@example.com" },
+                new object[] { letta.ProgramPath, letta.ID, letta.IntID, letta.Ticket, letta.AttachmentAddress, letta.User, letta.Password, letta.DebuggerID, letta.Mail });
+        }
+
+        [Fact]
         public void A_file_of_an_older_version_fails_ConfrontaVersione_and_VerifyConfigFile()
         {
             Configuration c = NewConfiguration();
