@@ -700,9 +700,9 @@ namespace ExceptionManager
 
                 FilesystemTool.DecriptaFile(programPath + @"\" + ConfigFile, TempFile);
                 tempDoc.Load(TempFile);
-                // As in CreateConfigurationFile, empty properties are skipped, so they never count
-                // as a mismatch.
-                if (ID != "")
+                // As in CreateConfigurationFile, empty or unset properties are skipped, so they
+                // never count as a mismatch.
+                if (!string.IsNullOrEmpty(ID))
                 {
                     XmlNode IDProject = tempDoc.GetElementsByTagName("PROJECTID")[0];
                     if (IDProject.InnerText != ID)
@@ -710,7 +710,7 @@ namespace ExceptionManager
                         a = a + 1;
                     }
                 }
-                if (IntID.ToString() != "")
+                if (IntID != 0)
                 {
                     XmlNode IntIDProject = tempDoc.GetElementsByTagName("PROJECTINTID")[0];
                     if (IntIDProject.InnerText != IntID.ToString())
@@ -726,7 +726,7 @@ namespace ExceptionManager
                         a = a + 1;
                     }
                 }
-                if (DebuggerID != "")
+                if (!string.IsNullOrEmpty(DebuggerID))
                 {
                     XmlNode deb = tempDoc.GetElementsByTagName("DEBUGGERID")[0];
                     if (deb.InnerText != DebuggerID)
@@ -743,7 +743,7 @@ namespace ExceptionManager
                         a = a + 1;
                     }
                 }
-                if (Ticket != "")
+                if (!string.IsNullOrEmpty(Ticket))
                 {
                     XmlNode ticket = tempDoc.GetElementsByTagName("TICKET")[0];
                     if (ticket.InnerText != Ticket)
@@ -751,7 +751,7 @@ namespace ExceptionManager
                         a = a + 1;
                     }
                 }
-                if (AttachmentAddress != "")
+                if (!string.IsNullOrEmpty(AttachmentAddress))
                 {
                     XmlNode attachments = tempDoc.GetElementsByTagName("ATTACHMENTSADDRESS")[0];
                     if (attachments.InnerText != AttachmentAddress)
@@ -759,7 +759,7 @@ namespace ExceptionManager
                         a = a + 1;
                     }
                 }
-                if (User != "")
+                if (!string.IsNullOrEmpty(User))
                 {
                     XmlNode user = tempDoc.GetElementsByTagName("USER")[0];
                     if (user.InnerText != User)
@@ -767,7 +767,7 @@ namespace ExceptionManager
                         a = a + 1;
                     }
                 }
-                if (Password != "")
+                if (!string.IsNullOrEmpty(Password))
                 {
                     XmlNode password = tempDoc.GetElementsByTagName("PASSWORD")[0];
                     if (password.InnerText != Password)

@@ -41,7 +41,7 @@ namespace Tests.ExceptionManager
         }
 
         [Fact]
-        public void Properties_left_unset_keep_the_stored_values()
+        public void Properties_left_unset_keep_the_stored_values_and_pass_VerifyConfigFile()
         {
             Configuration c = NewConfiguration();
             // The mail alone, updated by a configuration whose other fields are left unset.
@@ -50,6 +50,8 @@ namespace Tests.ExceptionManager
             letta.ReadConfigurationFile(c.ProgramPath);
             Assert.Equal(new object[] { c.ProgramPath, c.ID, c.IntID, c.Ticket, c.AttachmentAddress, c.User, c.Password, c.DebuggerID, "nuova@example.com" },
                 new object[] { letta.ProgramPath, letta.ID, letta.IntID, letta.Ticket, letta.AttachmentAddress, letta.User, letta.Password, letta.DebuggerID, letta.Mail });
+            // Nor do they count as a mismatch in the check of the file.
+            Assert.True(new Configuration { ProgramPath = c.ProgramPath }.VerifyConfigFile());
         }
 
         [Fact]
