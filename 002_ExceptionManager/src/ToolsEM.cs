@@ -24,7 +24,7 @@ namespace ExceptionManager
     {
         // Get all the USB Drives and there roots path.
         #region GetRemovableDriverList
-        public static void GetRemovableDriveList()
+        public static List<string> GetRemovableDriveList()
         {
             // Create a generic list for the drive entries.
             List<string> drives = new List<string>();
@@ -47,6 +47,7 @@ namespace ExceptionManager
                     drives.Add(driveinfo.ToString());
                 }
             }
+            return drives;
         }
         #endregion
 
