@@ -32,8 +32,9 @@ namespace ExceptionManager
             // Using a foreach to get all the drivers throughout our DriveInfo and DriveType
             foreach (DriveInfo drivess in DriveInfo.GetDrives())
             {
-                // If the DriveType is removable (Thumb drive / USB Driver in this case) so, add it to the list
-                if (drivess.DriveType == DriveType.Removable)
+                // If the DriveType is removable (Thumb drive / USB Driver in this case) and it holds a
+                // medium (an empty card reader slot has no volume label to read), add it to the list
+                if (drivess.DriveType == DriveType.Removable && drivess.IsReady)
                 {
                     // Format the entry as the volume label followed by the root path.
                     StringBuilder driveinfo = new StringBuilder(drivess.VolumeLabel);
