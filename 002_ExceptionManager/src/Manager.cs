@@ -28,6 +28,7 @@ namespace ExceptionManager
             {
                 GestisciEccezione eccezione = new GestisciEccezione(exc, var, c.ID, c.IntID, c.Versione, c.ProgramPath, c.Ticket, c.AttachmentAddress, c.DebuggerID, c.User, c.Password, custom,allegati);
                 eccezione.ShowDialog();
+                eccezione.Dispose();
             }
         }
 
@@ -45,6 +46,7 @@ namespace ExceptionManager
             {
                 GestisciEccezione eccezione = new GestisciEccezione(exc, var, c.ID, c.IntID, c.Versione, c.ProgramPath, c.Ticket, c.AttachmentAddress, c.DebuggerID, c.User, c.Password, custom, allegati);
                 eccezione.ShowDialog();
+                eccezione.Dispose();
             }
         }
 
@@ -62,6 +64,7 @@ namespace ExceptionManager
             {
                 GestisciEccezione eccezione = new GestisciEccezione(exc, var, c.ID, c.IntID, c.Versione, c.ProgramPath, c.Ticket, c.AttachmentAddress, c.DebuggerID, c.User, c.Password, custom, allegati);
                 eccezione.ShowDialog();
+                eccezione.Dispose();
             }
         }
 
@@ -79,6 +82,7 @@ namespace ExceptionManager
             {
                 GestisciEccezione eccezione = new GestisciEccezione(exc, var, c.ID, c.IntID, c.Versione, c.ProgramPath, c.Ticket, c.AttachmentAddress, c.DebuggerID, c.User, c.Password, custom, allegati);
                 eccezione.ShowDialog();
+                eccezione.Dispose();
             }
         }
 
@@ -96,6 +100,7 @@ namespace ExceptionManager
             {
                 GestisciEccezione eccezione = new GestisciEccezione(exc, var, c.ID, c.IntID, c.Versione, c.ProgramPath, c.Ticket, c.AttachmentAddress, c.DebuggerID, c.User, c.Password, custom, allegati);
                 eccezione.ShowDialog();
+                eccezione.Dispose();
             }
         }
 
