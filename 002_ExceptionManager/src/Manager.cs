@@ -155,9 +155,9 @@ namespace ExceptionManager
         /// </summary>
         public void InviaSegnalazioniSalvate(bool Start, Configuration c)
         {
-            // Runs the folder scan first. That scan also creates the EXCEPTION folder when it is
-            // missing.
-            if (RilevaErroriSalvati(c.ProgramPath))
+            // Runs the folder scan first, when a program path is set. That scan also creates the
+            // EXCEPTION folder when it is missing.
+            if (!string.IsNullOrEmpty(c.ProgramPath) && RilevaErroriSalvati(c.ProgramPath))
             {
                 if (VerifyInternetConnection())
                 {
