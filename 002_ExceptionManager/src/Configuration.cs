@@ -721,7 +721,8 @@ namespace ExceptionManager
                 if (ConfigFileVersion != null)
                 {
                     XmlNode configFileVersion = tempDoc.GetElementsByTagName("CONFIGFILEVERSION")[0];
-                    if (configFileVersion.InnerText != ConfigFileVersion.ToString())
+                    // As in ConfrontaVersione, only an older file version counts as a mismatch.
+                    if (new Version(configFileVersion.InnerText) < ConfigFileVersion)
                     {
                         a = a + 1;
                     }
