@@ -337,9 +337,7 @@ namespace ExceptionManager
             S = S.Replace('ù', 'u');
             S = S.Replace("™", "(TM)");
             S = S.Replace("©", "(C)");
-            // Only "®" followed by a space is matched, and the space is consumed too: "® XP"
-            // becomes "(R)XP".
-            S = S.Replace("® ", "(R)");
+            S = S.Replace("®", "(R)");
             return S;
         }
 

@@ -681,7 +681,7 @@ namespace ExceptionManager
             ret = ret.Replace('ù', 'u');
             ret = ret.Replace("™", "(TM)");
             ret = ret.Replace("©", "(C)");
-            ret = ret.Replace("® ", "(R)");
+            ret = ret.Replace("®", "(R)");
             return ret;
         }
 
