@@ -53,7 +53,7 @@ namespace Compilatore_Universale
             int _shell_internalname_index = 1;
             // Device id 1 is the Master, so after the increment below the CSV devices are numbered
             // from 2.
-            int _sequence_offset = 1;
+            int _id_device = 1;
             int _max_section_duration = 0;
             string show_global_identifier = generatedShowGlobalIdentifier();
 
@@ -73,7 +73,7 @@ namespace Compilatore_Universale
             writer.WriteStartElement("object", DefaultNamespace);
             writer.WriteAttributeString("class", DefaultNamespace, "Device");
 
-            WriteNode(writer, DefaultNamespace, "attribute", "id", "integer", _sequence_offset);
+            WriteNode(writer, DefaultNamespace, "attribute", "id", "integer", _id_device);
             WriteNode(writer, DefaultNamespace, "attribute", "name", "string", "Master 999 Touch");
             WriteNode(writer, DefaultNamespace, "attribute", "capabilities", "stringarray", "has_audio primary_ring is_master support_master_999_touch_format");
             WriteNode(writer, DefaultNamespace, "attribute", "channels", "integer", 1);
@@ -102,7 +102,7 @@ namespace Compilatore_Universale
             writer.WriteStartElement("object", DefaultNamespace);
             writer.WriteAttributeString("class", DefaultNamespace, "DeviceInstance");
 
-            WriteNode(writer, DefaultNamespace, "attribute", "device_id", "integer", _sequence_offset);
+            WriteNode(writer, DefaultNamespace, "attribute", "device_id", "integer", _id_device);
             WriteNode(writer, DefaultNamespace, "attribute", "name", "string", "Master 999 Touch");
             WriteNode(writer, DefaultNamespace, "attribute", "id", "integer", 1);
 
@@ -129,7 +129,7 @@ namespace Compilatore_Universale
             writer.WriteEndElement();
             // Creazione Device e DeviceInstance - fine
 
-            _sequence_offset++;
+            _id_device++;
 
             while ((line = csv.GetNextRow(delimiter_character)) != null)
             {
@@ -217,18 +217,18 @@ namespace Compilatore_Universale
                 // DeviceInstances look that id up by name.
                 if (!_dedupedDevices.Any(s => string.Compare(s.Value, _device_name) == 0))
                 {
-                    _dedupedDevices.Add(_sequence_offset, _device_name);
+                    _dedupedDevices.Add(_id_device, _device_name);
 
                     writer.WriteStartElement("object", DefaultNamespace);
                     writer.WriteAttributeString("class", DefaultNamespace, "Device");
 
-                    WriteNode(writer, DefaultNamespace, "attribute", "id", "integer", _sequence_offset);
+                    WriteNode(writer, DefaultNamespace, "attribute", "id", "integer", _id_device);
                     WriteNode(writer, DefaultNamespace, "attribute", "name", "string", _device_name);
                     WriteNode(writer, DefaultNamespace, "attribute", "homogeneity_group", "string", "microsm");
 
                     writer.WriteEndElement();
 
-                    _sequence_offset++;
+                    _id_device++;
                 }
 
                 if (!_unique_positions.Any(p => string.Compare(p, _position_name) == 0))
