@@ -1072,7 +1072,7 @@ namespace Compilatore_Universale
                 int track = section.ID_Section - 1;
                 string wavFile = "";
 
-                string tempMedia = string.Empty;
+                string errorMessage = string.Empty;
                 // se bottone cerca file
 
                 if (!string.IsNullOrEmpty(section.Music_Path) && File.Exists(section.Music_Path))
@@ -1090,12 +1090,12 @@ namespace Compilatore_Universale
                     using (PyroMediaUtility.Media media = new PyroMediaUtility.Media())
                     {
                         // The silence length is in milliseconds: 12.35 s gives 12350. The byte
-                        // cast keeps the track number within 0-255. On failure tempMedia holds the
+                        // cast keeps the track number within 0-255. On failure errorMessage holds the
                         // text shown to the user, and the loop goes on with the URL still pointing
                         // at the expected file.
-                        if (!media.WriteStereoSilenceTrack(xml_folder, (byte)track, (uint)TimeSpan.FromSeconds(section.Duration).TotalMilliseconds, ref tempMedia))
+                        if (!media.WriteStereoSilenceTrack(xml_folder, (byte)track, (uint)TimeSpan.FromSeconds(section.Duration).TotalMilliseconds, ref errorMessage))
                         {
-                            MessageBox.Show(tempMedia);
+                            MessageBox.Show(errorMessage);
                         }
 
                         // The URL assumes the silence track was written under this name in
