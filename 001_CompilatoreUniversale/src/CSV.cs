@@ -419,7 +419,7 @@ namespace Compilatore_Universale
                     if (!_dedupedDevicesInstances.Any(d => d.Item1 == _device_instance_id))
                     {
                         int _duplicated_device_counter = _dedupedDevicesInstances.Count(d => string.Compare(d.Item2, _device_name) == 0 && string.Compare(d.Item4, _position_name) != 0);
-                        int _hybridized_device_counter = _dedupedDevicesInstances.Count(d => string.Compare(d.Item2, _device_name) == 0 && string.Compare(d.Item4, _position_name) == 0);
+                        int _same_position_counter = _dedupedDevicesInstances.Count(d => string.Compare(d.Item2, _device_name) == 0 && string.Compare(d.Item4, _position_name) == 0);
 
                         _dedupedDeviceName = _device_name;
 
@@ -431,10 +431,10 @@ namespace Compilatore_Universale
                             _dedupedDeviceName += ")";
                         }
 
-                        if (_hybridized_device_counter > 0)
+                        if (_same_position_counter > 0)
                         {
                             _dedupedDeviceName += " (";
-                            _dedupedDeviceName += _hybridized_device_counter.ToString();
+                            _dedupedDeviceName += _same_position_counter.ToString();
                             _dedupedDeviceName += ")";
                         }
 
@@ -873,7 +873,7 @@ namespace Compilatore_Universale
                         // "dev": instance 5 at P1 stays "dev", instance 6 at P2 becomes "dev (A)",
                         // and instance 7 at P1 (one of each before it) becomes "dev (A) (1)".
                         int _duplicated_device_counter = _dedupedDevicesInstances.Count(d => string.Compare(d.Item2, _device_name) == 0 && string.Compare(d.Item4, _position_name) != 0);
-                        int _hybridized_device_counter = _dedupedDevicesInstances.Count(d => string.Compare(d.Item2, _device_name) == 0 && string.Compare(d.Item4, _position_name) == 0);
+                        int _same_position_counter = _dedupedDevicesInstances.Count(d => string.Compare(d.Item2, _device_name) == 0 && string.Compare(d.Item4, _position_name) == 0);
 
                         _dedupedDeviceName = _device_name;
 
@@ -887,10 +887,10 @@ namespace Compilatore_Universale
                             _dedupedDeviceName += ")";
                         }
 
-                        if (_hybridized_device_counter > 0)
+                        if (_same_position_counter > 0)
                         {
                             _dedupedDeviceName += " (";
-                            _dedupedDeviceName += _hybridized_device_counter.ToString();
+                            _dedupedDeviceName += _same_position_counter.ToString();
                             _dedupedDeviceName += ")";
                         }
 
