@@ -323,8 +323,8 @@ namespace ExceptionManager
 
             // The update path works on a decrypted copy in a temp file from ToolsEM. The encrypted
             // file in the program folder is only replaced at the end, by CriptaFile.
-            ToolsEM fmttLet = new ToolsEM();
-            string TempFile = fmttLet.TempFile();
+            ToolsEM tool = new ToolsEM();
+            string TempFile = tool.TempFile();
             XmlDocument tempDoc = new XmlDocument();
 
             FilesystemTool.DecriptaFile(programPath + @"\" + ConfigFile, TempFile);
