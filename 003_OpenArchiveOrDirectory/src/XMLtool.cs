@@ -738,7 +738,7 @@ namespace OpenArchiveOrDirectory
                         writer.WriteAttributeString("resincronized", DateTime.Now.ToString(readerCulture));
                     }
 
-                    bool flag = false;
+                    bool entryFound = false;
                     if (reader.ReadToFollowing("SHOW"))
                     {
                         string value = "";
@@ -756,7 +756,7 @@ namespace OpenArchiveOrDirectory
                                     if (value.Equals(entryForRepository))
                                     {
                                         darsn_delgate(writer, path + System.IO.Path.DirectorySeparatorChar + entryForRepository + System.IO.Path.DirectorySeparatorChar + OpenArchiveOrDirectory.Properties.Resources.ResumeShowFileName);
-                                        flag = true;
+                                        entryFound = true;
                                     }
                                     else
                                     {
@@ -767,7 +767,7 @@ namespace OpenArchiveOrDirectory
                         } while (reader.ReadToNextSibling("SHOW"));
                     }
                     // No existing entry matched, so the show is added after all copied entries.
-                    if (!flag)
+                    if (!entryFound)
                     {
                         darsn_delgate(writer, path + System.IO.Path.DirectorySeparatorChar + entryForRepository + System.IO.Path.DirectorySeparatorChar + OpenArchiveOrDirectory.Properties.Resources.ResumeShowFileName);
                     }
@@ -928,7 +928,7 @@ namespace OpenArchiveOrDirectory
                         writer.WriteAttributeString("resincronized", DateTime.Now.ToString(readerCulture));
                     }
 
-                    bool flag = false;
+                    bool entryFound = false;
                     if (reader.ReadToFollowing("SHOW"))
                     {
                         string value = "";
@@ -943,7 +943,7 @@ namespace OpenArchiveOrDirectory
                                     // value are all dropped.
                                     if (value.Equals(entryForRepository))
                                     {
-                                        flag = true;
+                                        entryFound = true;
                                     }
                                     else
                                     {
@@ -1104,7 +1104,7 @@ namespace OpenArchiveOrDirectory
                         writer.WriteAttributeString("resincronized", DateTime.Now.ToString(readerCulture));
                     }
 
-                    bool flag = false;
+                    bool entryFound = false;
                     if (reader.ReadToFollowing("SHOW"))
                     {
                         string value = "";
@@ -1120,7 +1120,7 @@ namespace OpenArchiveOrDirectory
                                         //delgate per cancellazione file.
                                         if(ddrsn_delgate != null)
                                             ddrsn_delgate(path + System.IO.Path.DirectorySeparatorChar + entryForRepository);
-                                        flag = true;
+                                        entryFound = true;
                                     }
                                     else
                                     {
@@ -1133,7 +1133,7 @@ namespace OpenArchiveOrDirectory
 
                     // The show has no entry in the index, but its folder is still handed to the
                     // callback.
-                    if (!flag)
+                    if (!entryFound)
                     {
                         //delgate per cancellazione file.
                         if(ddrsn_delgate != null)
