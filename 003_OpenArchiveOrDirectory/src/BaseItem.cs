@@ -68,9 +68,8 @@ namespace OpenArchiveOrDirectory
 
                 // Path.GetDirectoryName returns null for a drive root, and Path.Combine then
                 // throws, so roots cannot be renamed this way.
-                string s1 = Path.GetDirectoryName(this.ItemPath);
-                string s2 = Path.Combine(s1, value);
-                this.ItemPath = s2;
+                string parentPath = Path.GetDirectoryName(this.ItemPath);
+                this.ItemPath = Path.Combine(parentPath, value);
             }
         }
 
