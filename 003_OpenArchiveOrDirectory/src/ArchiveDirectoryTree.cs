@@ -551,8 +551,8 @@ namespace OpenArchiveOrDirectory
             }
             path = ((BaseItem)(_treeView.SelectedNode.Tag)).ItemPath;
             //Selezionare una cartella in cui non esiste "Pyroshow Show Archive"
-            if (!Directory.Exists(path + "\\Pyroshow Show Archive"))
-            { otherPAth = path + "\\Pyroshow Show Archive"; 
+            if (!Directory.Exists(path + "\\" + Resources.ArchiveFolderName))
+            { otherPAth = path + "\\" + Resources.ArchiveFolderName; 
             }
             else {
                  MessageBox.Show("In this folder, isn't possible create a archive.");

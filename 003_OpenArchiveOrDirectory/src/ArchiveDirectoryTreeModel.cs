@@ -149,13 +149,13 @@ namespace OpenArchiveOrDirectory
                 {
                     directory = new DirectoryInfo(_defaultArchive);
                     if (directory.Exists)
-                        if (directory.Name.Equals("Pyroshow Show Archive", StringComparison.InvariantCultureIgnoreCase))
+                        if (directory.Name.Equals(Resources.ArchiveFolderName, StringComparison.InvariantCultureIgnoreCase))
                         {
                             archivaState = ArchivaState.Unknow;
-                            if (File.Exists(directory.FullName + "\\archive.xml"))
+                            if (File.Exists(directory.FullName + "\\" + Resources.ArchiveFileName))
                             {
                                 archivaState = ArchivaState.ToRigenerate;
-                                defaultArc = XMLtool.GetArchiveName(directory.FullName + "\\archive.xml", out errore);
+                                defaultArc = XMLtool.GetArchiveName(directory.FullName + "\\" + Resources.ArchiveFileName, out errore);
                                 if (!errore)
                                     archivaState = ArchivaState.Archive;
                             }
@@ -270,13 +270,13 @@ namespace OpenArchiveOrDirectory
                 {
                     directory = new DirectoryInfo(_defaultArchive);
                     if (directory.Exists)
-                        if (directory.Name.Equals("Pyroshow Show Archive", StringComparison.InvariantCultureIgnoreCase))
+                        if (directory.Name.Equals(Resources.ArchiveFolderName, StringComparison.InvariantCultureIgnoreCase))
                         {
                             archivaState = ArchivaState.Unknow;
-                            if (File.Exists(directory.FullName + "\\archive.xml"))
+                            if (File.Exists(directory.FullName + "\\" + Resources.ArchiveFileName))
                             {
                                 archivaState = ArchivaState.ToRigenerate;
-                                defaultArc = XMLtool.GetArchiveName(directory.FullName + "\\archive.xml", out errore);
+                                defaultArc = XMLtool.GetArchiveName(directory.FullName + "\\" + Resources.ArchiveFileName, out errore);
                                 if (!errore)
                                     archivaState = ArchivaState.Archive;
                             }
