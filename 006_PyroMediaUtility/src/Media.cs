@@ -33,14 +33,14 @@ public partial class Media: IDisposable
  {//create any 1ch wave media file of n milliseconds length time.
 
   try
-  {uint a;
-   uint b;
-   short[] smpBuffer=new short[blockSamples];for(b=0;b<blockSamples;b++){smpBuffer[b]=0;}
+  {uint len;
+   uint cicle;
+   short[] smpBuffer=new short[blockSamples];for(cicle=0;cicle<blockSamples;cicle++){smpBuffer[cicle]=0;}
 
    // The length is rounded up to a whole sample. For example, 1001 ms gives 44144.1, which becomes
    // 44145 samples.
-   a=(uint)Math.Truncate(milliSecLen*44.1);
-   if(((float)(milliSecLen*44.1)%1)>0){a++;}//next entire sample
+   len=(uint)Math.Truncate(milliSecLen*44.1);
+   if(((float)(milliSecLen*44.1)%1)>0){len++;}//next entire sample
 
 
    // Any earlier file of the same name is removed first, so the writer always starts from an empty
@@ -55,14 +55,14 @@ public partial class Media: IDisposable
      progress.SetMin(0);
      progress.SetMax(100);
      progress.SetCur(0);
-     // The loop runs once per whole block, with b going from 1 to n, so the last SetCur reaches
+     // The loop runs once per whole block, with cicle going from 1 to n, so the last SetCur reaches
      // 100. When n is 0 the body never runs, so the division below never sees zero.
-     for(b=0;b++<(a/blockSamples);)
+     for(cicle=0;cicle++<(len/blockSamples);)
      {waveWriter.Write(smpBuffer,0,blockSamples);
-      progress.SetCur((int)(b*100/(a/blockSamples)));
+      progress.SetCur((int)(cicle*100/(len/blockSamples)));
      }
-     if((a%blockSamples)>0)
-     {waveWriter.Write(smpBuffer,0,(int)(a%blockSamples));
+     if((len%blockSamples)>0)
+     {waveWriter.Write(smpBuffer,0,(int)(len%blockSamples));
      }
      progress.Hide();
 
