@@ -200,14 +200,14 @@ public partial class Media: IDisposable
  /// Downmixes 16-bit 44.1 kHz stereo to mono by averaging each left/right pair. Any other input
  /// format throws and sets lastErr.
  /// </summary>
- bool fastMonoConversion(string inStereoWave,string outStereoWave,ref string lastErr)
+ bool fastMonoConversion(string inStereoWave,string outMonoWave,ref string lastErr)
  {
   try
   {
    lastErr="";
    using(frmProgress progress=new frmProgress())
    {
-    using(PyroMediaWaveStream.WaveStreamWriter waveWriter=new PyroMediaWaveStream.WaveStreamWriter(outStereoWave,44100,1,16))
+    using(PyroMediaWaveStream.WaveStreamWriter waveWriter=new PyroMediaWaveStream.WaveStreamWriter(outMonoWave,44100,1,16))
     {
      using(PyroMediaWaveStream.WaveStreamReader waveReader=new PyroMediaWaveStream.WaveStreamReader(inStereoWave))
      {
