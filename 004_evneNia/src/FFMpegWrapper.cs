@@ -24,9 +24,7 @@ namespace evneNia
         {
             // An existing destination gets " -y" appended to the conversion's own
             // ConverterArguments, so the Conversion object is changed by this call.
-            bool exists = File.Exists(conversion.Destination);
-
-            if (exists)
+            if (File.Exists(conversion.Destination))
                 conversion.ConverterArguments += (" -y");
 
             String arguments;
